@@ -5,7 +5,7 @@ public class AttackBase : BaseCriteria
     public override void SetUp(Enemy e)
     {
         enemy = e;
-        // Sprints while attacking; Teardown stops the running animation but leaves the speed.
+        // Sprints while attacking; Teardown walks again.
         enemy.Agent.speed = enemy.sprintSpeed;
         enemy.animator.SetBool("isRunning", true);
     }
@@ -38,6 +38,7 @@ public class AttackBase : BaseCriteria
 
     public override void Teardown()
     {
+        enemy.Agent.speed = enemy.walkSpeed;
         enemy.animator.SetBool("isRunning", false);
     }
 }

@@ -8,9 +8,6 @@ public abstract class BaseCriteria
 {
     protected Enemy enemy;
 
-    /// <summary>
-    /// Not read by any shown code.
-    /// </summary>
     public float tooFarFromPlayerDistance = 75.0f;
     public float teleportToPlayerDistance = 35.0f;
     public float stepTimer = 0.0f;
@@ -83,16 +80,15 @@ public abstract class BaseCriteria
     }
 
     /// <summary>
-    /// Drops the enemy on a random circle 35 to 40 units around the player, raised by three times
-    /// that factor, then paths to the player.
+    /// Drops the enemy on a random circle 35 to 40 units around the player, raised by three units,
+    /// then paths to the player.
     /// </summary>
     public virtual void TooFarFromPlayer()
     {
         float angle = Random.Range(0.0f, Mathf.PI * 2.0f);
-        // The 3.0 in y is scaled too: a factor of 35 puts the enemy 105 units above the player.
-        Vector3 newPosition = new Vector3(Mathf.Cos(angle), 3.0f, Mathf.Sin(angle));
+        Vector3 newPosition = new Vector3(Mathf.Cos(angle), 0.0f, Mathf.Sin(angle));
         newPosition *=  Random.Range(teleportToPlayerDistance, teleportToPlayerDistance + 5.0f);
-        enemy.transform.position = enemy.Player.transform.position + newPosition;
+        enemy.transform.position = enemy.Player.transform.position + newPosition + Vector3.up * 3.0f;
         enemy.Agent.SetDestination(enemy.Player.transform.position);
     }
 

@@ -172,6 +172,6 @@ public class Enemy : MonoBehaviour
     }
     public void Step(AudioClip clip, float vol)
     {
-        EnemyStep.PlayOneShot(clip, vol);
+        EnemyStep.PlayOneShot(clip, vol * volume);
     }
 }

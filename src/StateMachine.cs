@@ -59,7 +59,7 @@ public class StateMachine : MonoBehaviour
                 break;
         }
 
-        // Only bits 6 and 7 survive; with both set SearchBase is used, otherwise searchAI stays
+        // Only bits 6 and 7 survive; with both clear SearchBase is used, otherwise searchAI stays
         // null.
         switch(ai | 0b_11_1111) // search ai
         {
