@@ -124,7 +124,7 @@ namespace UnityEngine
         /// </summary>
         public static int Range(int min, int max)
         {
-            return max > min ? generator.Next(min, max) : min;
+            return generator.Next(min, max);
         }
 
         public static Vector3 insideUnitSphere
