@@ -94,6 +94,8 @@ public class DEPRICATEDPatrolInvisible : BaseCriteria
         }
         else if(stalking && !enemy.CanSeePlayer())
         {
+            stalking = false;
+            enemy.Agent.isStopped = false;
             enemy.Agent.SetDestination(enemy.LastKnownPos);
             enemy.animator.SetTrigger("StartWalking");
             enemy.animator.SetBool("isWalking", true);
@@ -144,7 +146,7 @@ public class DEPRICATEDPatrolInvisible : BaseCriteria
                 // until it passes.
                 pathCalcDelay = 0.0f;
             }
-            else
+            else if (pathCalcDelay > 1.0f)
             {
                 // The node is too far from the player, so choose the node nearest the player
                 // again.

@@ -75,6 +75,8 @@ public class DEPRICATEDPatrolStalking : BaseCriteria
         {
             if (stalking && !enemy.CanSeePlayer())
             {
+                stalking = false;
+                enemy.Agent.isStopped = false;
                 enemy.Agent.SetDestination(enemy.LastKnownPos);
                 enemy.animator.SetTrigger("StartWalking");
                 enemy.animator.SetBool("isWalking", true);
@@ -114,7 +116,7 @@ public class DEPRICATEDPatrolStalking : BaseCriteria
                 }
                 pathCalcDelay = 0.0f;
             }
-            else
+            else if (pathCalcDelay > 1.0f)
             {
                 currentTarget = enemy.path.FindClosestNode(enemy.Player.transform);
                 timeInSamePosition = 0;

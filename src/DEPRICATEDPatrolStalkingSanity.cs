@@ -72,6 +72,8 @@ public class DEPRICATEDPatrolStalkingSanity : BaseCriteria
         {
             if (stalking && !enemy.CanSeePlayer())
             {
+                stalking = false;
+                enemy.Agent.isStopped = false;
                 enemy.Agent.SetDestination(enemy.LastKnownPos);
                 enemy.animator.SetTrigger("StartWalking");
                 enemy.animator.SetBool("isWalking", true);
@@ -111,7 +113,7 @@ public class DEPRICATEDPatrolStalkingSanity : BaseCriteria
                 }
                 pathCalcDelay = 0.0f;
             }
-            else
+            else if (pathCalcDelay > 1.0f)
             {
                 currentTarget = enemy.path.FindClosestNode(enemy.Player.transform);
                 timeInSamePosition = 0;

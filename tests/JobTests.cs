@@ -61,6 +61,19 @@ public class JobTests
         level.cam.transform.LookAt(level.cam.transform.position + new Vector3(0.0f, 0.0f, 10.0f));
     }
 
+    /// <summary>
+    /// Plays the first frame, then hands the patrol state a fresh stalker of the given type, as the
+    /// deprecated forms have no byte of their own.
+    /// </summary>
+    private static void Stalker(Level level, Type criteria)
+    {
+        Engine.Step(Frame);
+        level.player.GetComponent<PlayerMotor>().sanity = 1000.0f;
+        BaseCriteria navigation = (BaseCriteria)Activator.CreateInstance(criteria);
+        navigation.SetUp(EnemyOf(level));
+        StateOf(level).navigation = navigation;
+    }
+
     private static Level AttackThenLose(int ai)
     {
         Level level = Load(ai, -8.0f, -2.0f);
@@ -383,17 +396,38 @@ public class JobTests
         Assert.False(level.debugLight.activeSelf);
     }
 
-    [Fact]
-    public void StalkerThatLosesSightWalksToWhereItLastSawThePlayer()
+    [Theory]
+    [InlineData(typeof(PatrolStalking))]
+    [InlineData(typeof(DEPRICATEDPatrolStalking))]
+    [InlineData(typeof(DEPRICATEDPatrolStalkingSanity))]
+    [InlineData(typeof(DEPRICATEDPatrolInvisible))]
+    public void StalkerThatLosesSightWalksToWhereItLastSawThePlayer(Type criteria)
     {
         Level level = Load(0x04, -8.0f, -2.0f);
         Enemy enemy = EnemyOf(level);
         LookAway(level);
+        Stalker(level, criteria);
         Run(1.0f);
         Assert.True(enemy.Agent.isStopped);
         MovePlayer(level, -8.0f, 20.0f);
         Run(1.0f);
         Assert.False(enemy.Agent.isStopped);
         Assert.InRange(level.enemy.transform.position.z, -5.0f, -2.0f);
+    }
+
+    [Theory]
+    [InlineData(typeof(PatrolStalking))]
+    [InlineData(typeof(DEPRICATEDPatrolStalking))]
+    [InlineData(typeof(DEPRICATEDPatrolStalkingSanity))]
+    [InlineData(typeof(DEPRICATEDPatrolInvisible))]
+    public void StalkerNearThePlayerMovesInAfterFiveChecks(Type criteria)
+    {
+        Level level = Load(0x04, -8.0f, 14.0f);
+        EnemyOf(level).sightDistance = 0.0f;
+        Stalker(level, criteria);
+        Run(5.5f);
+        Assert.True(Vector3.Distance(level.path.waypoints[3].position, level.enemy.transform.position) < 0.01f);
+        Run(2.0f);
+        Assert.True(Vector3.Distance(level.path.waypoints[3].position, level.enemy.transform.position) > 0.1f);
     }
 }
