@@ -5,10 +5,10 @@ using UnityEngine.AI;
 using Xunit;
 
 /// <summary>
-/// Each job played in the example's level on the stand-in engine, then the rules the jobs rest on.
-/// The scene is static, so the tests share one class and run one at a time.
+/// Each behaviour played in the example's level on the stand-in engine, then the rules they rest
+/// on. The scene is static, so the tests share one class and run one at a time.
 /// </summary>
-public class JobTests
+public class EnemyAITests
 {
     private const float Frame = 1.0f / 60.0f;
 
