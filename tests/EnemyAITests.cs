@@ -396,11 +396,14 @@ public class EnemyAITests
         Assert.False(level.debugLight.activeSelf);
     }
 
+    public static readonly TheoryData<Type> Stalkers = new TheoryData<Type>
+    {
+        typeof(PatrolStalking), typeof(DEPRICATEDPatrolStalking), typeof(DEPRICATEDPatrolStalkingSanity),
+        typeof(DEPRICATEDPatrolInvisible),
+    };
+
     [Theory]
-    [InlineData(typeof(PatrolStalking))]
-    [InlineData(typeof(DEPRICATEDPatrolStalking))]
-    [InlineData(typeof(DEPRICATEDPatrolStalkingSanity))]
-    [InlineData(typeof(DEPRICATEDPatrolInvisible))]
+    [MemberData(nameof(Stalkers))]
     public void StalkerThatLosesSightWalksToWhereItLastSawThePlayer(Type criteria)
     {
         Level level = Load(0x04, -8.0f, -2.0f);
@@ -416,10 +419,7 @@ public class EnemyAITests
     }
 
     [Theory]
-    [InlineData(typeof(PatrolStalking))]
-    [InlineData(typeof(DEPRICATEDPatrolStalking))]
-    [InlineData(typeof(DEPRICATEDPatrolStalkingSanity))]
-    [InlineData(typeof(DEPRICATEDPatrolInvisible))]
+    [MemberData(nameof(Stalkers))]
     public void StalkerNearThePlayerMovesInAfterFiveChecks(Type criteria)
     {
         Level level = Load(0x04, -8.0f, 14.0f);
